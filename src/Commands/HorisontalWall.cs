@@ -1,0 +1,664 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.Attributes;
+using RevitSelection = Autodesk.Revit.UI.Selection.Selection;
+
+namespace WallMeasurementChecker.Commands
+{
+    class HorisontalWall
+    {
+        const string _prompt = "Der kan kun vælges én væg";
+        public static Autodesk.Revit.UI.Result DrawDimension(Autodesk.Revit.UI.ExternalCommandData commandData, ref string message, ElementSet elements, bool exteriorWall)
+        {
+            Wall wall;
+            // Get the access to the top most objects.
+            UIApplication uiapp = commandData.Application;
+            UIDocument uidoc = uiapp.ActiveUIDocument;
+            Autodesk.Revit.ApplicationServices.Application app = uiapp.Application;
+            Document doc = uidoc.Document;
+            RevitSelection sel = uidoc.Selection;
+
+            List<Wall> wallist = new List<Wall>(2);
+
+            foreach (ElementId id in sel.GetElementIds())
+            {
+                Element e = doc.GetElement(id);
+                if (e is Wall)
+                    wallist.Add(e as Wall);
+            }
+            if (wallist.Count != 1)
+            {
+                message = _prompt;
+                return Result.Failed;
+            }
+            // Get the wall.
+            wall = wallist[0];
+            if (wall != null)
+            {
+                LocationCurve locationCurve = wallist[0].Location as LocationCurve;
+                Curve curve = locationCurve.Curve;
+                if (!(curve is Line))
+                {
+                    message = _prompt;
+                    return Result.Failed;
+                }
+                Line line = curve as Line;
+                // Get intersections.
+                IList<Reference> sideFaces = HostObjectUtils.GetSideFaces(wallist[0], ShellLayerType.Exterior);
+                if (!exteriorWall)
+                {
+                    sideFaces = HostObjectUtils.GetSideFaces(wallist[0], ShellLayerType.Interior);
+                }
+
+                List<FaceInfo> IncertObject = GetObjectsIncertedInWall(doc, wall);
+                List<Colide> intersectionpoint = GetIntersectingObjects(uidoc, IncertObject, sideFaces);
+                List<Colide> intersectionWallpoint = GetIntersectingWalls(uidoc, doc, wall, sideFaces);
+                intersectionpoint.AddRange(intersectionWallpoint);
+
+                List<FaceInfo> AnotherWallFace = GetWallPlanarFaces(wall);
+                List<Colide> intersectionwPoint = GetIntersectingObjects(uidoc, AnotherWallFace, sideFaces);
+                var elIds = intersectionpoint.Select(y => y.ElementId).Distinct().ToList();
+                var noRepeat = intersectionwPoint.Where(x => !elIds.Contains(x.ElementId) && wall.Id.IntegerValue == x.ElementId);
+                // Create dimensions.
+                CreateDimensions(doc, (Line)curve, intersectionpoint, wall, exteriorWall);
+            }
+            return Result.Succeeded;
+        }
+
+        private static List<FaceInfo> GetWallPlanarFaces(Wall wall)
+        {
+            List<FaceInfo> returnList = new List<FaceInfo>();
+            List<Solid> solids = new List<Solid>();
+
+            Autodesk.Revit.DB.Options opts = wall.Document.Application.Create.NewGeometryOptions();
+            opts.ComputeReferences = true;
+            if (opts != null)
+            {
+                Autodesk.Revit.DB.GeometryElement geom = wall.get_Geometry(opts);
+
+                if (geom != null)
+                {
+                    foreach (Autodesk.Revit.DB.GeometryObject obj in geom)
+                    {
+                        if (obj is Autodesk.Revit.DB.Solid)
+                            solids.Add(obj as Autodesk.Revit.DB.Solid);
+                    }
+                }
+            }
+
+            foreach (Solid solid in solids)
+            {
+                foreach (Face face in solid.Faces)
+                {
+                    if (face is PlanarFace)
+                    {
+                        // get wall face
+                        ICollection<ElementId> ids = wall.GetGeneratingElementIds(face);
+                        returnList.Add(new FaceInfo { ElementIds = ids.ToList(), face = face});
+                    }
+                }
+            }
+            return returnList;
+        }
+
+        private static List<Colide> GetIntersectingObjects(UIDocument uidoc, List<FaceInfo> faceList, IList<Reference> sideFaces)
+        {
+            List<Colide> intersectionpoint = new List<Colide>();
+            // get first planarface
+            foreach (FaceInfo fi in faceList)
+            {
+                try
+                {
+                    Face tmpFace = uidoc.Document.GetElement(sideFaces[0]).GetGeometryObjectFromReference(sideFaces[0]) as Face;
+
+                    Curve line = null;
+                    bool IsIntersectionSuccessful = fi.face.Intersect(tmpFace, out line) == FaceIntersectionFaceResult.Intersecting;
+                    Line wallLine = line as Line;
+                    XYZ startpoint = wallLine.GetEndPoint(0);
+                    XYZ endPoint = wallLine.GetEndPoint(0);
+                    XYZ endPoint1 = wallLine.GetEndPoint(1);
+                    XYZ midpoint = Util.Midpoint(wallLine);
+                    int compare = endPoint.Z.CompareTo(endPoint1.Z);
+                    Categories revitCats = uidoc.Document.Settings.Categories;
+                    ElementId doors = revitCats.get_Item(BuiltInCategory.OST_Doors).Id;
+                    ElementId windows = revitCats.get_Item(BuiltInCategory.OST_Windows).Id;
+                    int elementId = 0;
+                    if (Math.Round(wallLine.Direction.Z, 2) != 0) // if not horisontal
+                    {
+                        string type = "wall";
+
+                        foreach (ElementId elementid in fi.ElementIds)
+                        {
+                            Element curElem = uidoc.Document.GetElement(elementid);
+                            elementId = elementid.IntegerValue;
+                            if (curElem is FamilyInstance)
+                            {
+                                FamilyInstance door = curElem as FamilyInstance;
+
+                                CategoryType ct = door.Category.CategoryType;
+                                Category curCat = door.Category;
+                                if (ct == CategoryType.Model && (curCat.Id == doors || curCat.Id == windows))
+                                {
+                                    type = "object";
+                                    elementId = elementid.IntegerValue;
+                                    break;
+                                }
+                            }
+                            else if (curElem is Opening)
+                            {
+                                type = "object";
+                                elementId = elementid.IntegerValue;
+                                break;
+                            }
+                            else if (curElem is Wall)
+                            {
+                                Wall wall = curElem as Wall;
+                                if (wall.WallType.Kind == WallKind.Partitioning)
+                                {
+                                    type = "object";
+                                    elementId = elementid.IntegerValue;
+                                }
+                                break;
+                            }
+                        }
+                        intersectionpoint.Add(new Colide { curve = line, Reference = fi.face.Reference, Point = startpoint, MidtPoint = midpoint, Type = type, ElementId = elementId });
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+            return intersectionpoint;
+        }
+
+        private static List<FaceInfo> GetObjectsIncertedInWall(Document doc, Wall wall)
+        {
+            Categories revitCats = doc.Settings.Categories;
+            ElementId doors = revitCats.get_Item(BuiltInCategory.OST_Doors).Id;
+            ElementId windows = revitCats.get_Item(BuiltInCategory.OST_Windows).Id;
+            List<FaceInfo> tmpFaces = new List<FaceInfo>();
+            // find insert in wall
+            List<ElementId> foundelement = wall.FindInserts(true, false, true, false).ToList();
+            foreach (ElementId ids in foundelement)
+            {
+                Element curElem = doc.GetElement(ids);
+                if (curElem is FamilyInstance)
+                {
+                    FamilyInstance door = curElem as FamilyInstance;
+                    CategoryType ct = door.Category.CategoryType;
+                    Category curCat = door.Category;
+                    if (ct == CategoryType.Model && (curCat.Id == doors || curCat.Id == windows))
+                    {
+                        tmpFaces.AddRange(GetWallOpeningPlanarFaces(wall, ids));
+                    }
+                }
+                else if (curElem is Opening)
+                {
+                    tmpFaces.AddRange(GetWallOpeningPlanarFaces(wall, ids));
+                }
+                else if (curElem is Wall)
+                {
+                    Wall internalWall = curElem as Wall;
+                    if (internalWall.WallType.Kind == WallKind.Partitioning)
+                    {
+                        tmpFaces.AddRange(GetWallOpeningPlanarFaces(wall, ids));
+                    }
+                }
+            }
+            return tmpFaces;
+        }
+
+        private static List<Colide> GetIntersectingWalls(UIDocument uidoc, Document doc, Wall wall, IList<Reference> sideFaces)
+        {
+
+            LocationCurve hostCurve = wall.Location as LocationCurve;
+            Curve hostLine = hostCurve.Curve as Line;
+            ElementCategoryFilter filter = new ElementCategoryFilter(BuiltInCategory.OST_Walls);
+            FilteredElementCollector collector = new FilteredElementCollector(doc);
+            List<Element> elems = collector.WherePasses(filter).ToElements().ToList();
+            IntersectionResultArray results;
+            List<Colide> intersectionpoint = new List<Colide>();
+            foreach (Element e in elems)
+            {
+                if (e is Wall)
+                {
+                    Wall nextWall = e as Wall;
+                    LocationCurve WallLocation = nextWall.Location as LocationCurve;
+                    Curve curve = WallLocation.Curve;
+
+                    hostLine.Intersect(curve, out results);
+                    if (results is null)
+                    {
+                        continue;
+                    }
+                    Face tmpFace = uidoc.Document.GetElement(sideFaces[0]).GetGeometryObjectFromReference(sideFaces[0]) as Face;
+                    foreach (IntersectionResult iresult in results)
+                    {
+                        IList<Reference> sideFaces2 = HostObjectUtils.GetSideFaces(nextWall, ShellLayerType.Interior);
+                        IList<Reference> sideFaces3 = HostObjectUtils.GetSideFaces(nextWall, ShellLayerType.Exterior);
+                        Face IntFace = uidoc.Document.GetElement(sideFaces2[0]).GetGeometryObjectFromReference(sideFaces2[0]) as Face;
+                        if (IntFace != null)
+                        {
+                            Curve line = null;
+                            if (IntFace != null)
+                            {
+                                IntFace.Intersect(tmpFace, out line);
+                            }
+                            intersectionpoint.Add(new Colide { curve = line, Reference = sideFaces2[0], Point = ((PlanarFace)IntFace).Origin, Type = "interior", ElementId = nextWall.Id.IntegerValue });
+                        }
+                        Face AddFace = uidoc.Document.GetElement(sideFaces3[0]).GetGeometryObjectFromReference(sideFaces3[0]) as Face;
+                        if (AddFace != null)
+                        {
+                            Curve line = null;
+                            if (AddFace != null)
+                            {
+                                AddFace.Intersect(tmpFace, out line);
+                            }
+                            intersectionpoint.Add(new Colide { curve = line, Reference = sideFaces3[0], Point = ((PlanarFace)AddFace).Origin, Type = "exterior", ElementId = nextWall.Id.IntegerValue });
+                        }
+                    }
+                }
+            }
+            return intersectionpoint;
+        }
+
+        private static List<FaceInfo> GetWallOpeningPlanarFaces(Wall wall, ElementId openingId)
+        {
+            List<FaceInfo> returnList = new List<FaceInfo>();
+            List<Solid> solids = new List<Solid>();
+
+            Autodesk.Revit.DB.Options opts = wall.Document.Application.Create.NewGeometryOptions();
+            opts.ComputeReferences = true;
+            if (opts != null)
+            {
+                Autodesk.Revit.DB.GeometryElement geom = wall.get_Geometry(opts);
+
+                if (geom != null)
+                {
+                    foreach (Autodesk.Revit.DB.GeometryObject obj in geom)
+                    {
+                        if (obj is Autodesk.Revit.DB.Solid)
+                            solids.Add(obj as Autodesk.Revit.DB.Solid);
+                    }
+                }
+            }
+
+            foreach (Solid solid in solids)
+            {
+                foreach (Face face in solid.Faces)
+                {
+                    if (face is PlanarFace)
+                    {
+                        // get wall face
+                        ICollection<ElementId> ids = wall.GetGeneratingElementIds(face);
+                        if (ids.Any(x => x == openingId))
+                        {
+                            returnList.Add(new FaceInfo { face = face as PlanarFace, ElementIds = new List<ElementId>() { openingId } });
+                        }
+                    }
+                }
+            }
+            return returnList;
+        }
+
+        private static void CreateDimensions(Document doc, Line l, List<Colide> intersectionpoint, Wall wall, bool exteriorWall)
+        {
+            string wallType = "exterior";
+            if (!exteriorWall) wallType = "interior";
+            Colide firstColide = null;
+            string firstType = string.Empty;
+            int nextStep = 0;
+            List<Colide> orderedCurves = intersectionpoint.OrderBy(x => x.Point.Y).ToList();
+            if (Math.Round(l.Direction.Y, 2) == 0)
+            {
+                orderedCurves = intersectionpoint.OrderBy(x => x.Point.X).ToList();
+            }
+            Colide lastcurve = orderedCurves.LastOrDefault(x => x.Type == wallType);
+            Colide firstcurve = orderedCurves.FirstOrDefault(x => x.Type == wallType);
+            // Create dimension elements.
+            for (int i = 0; i < orderedCurves.Count; i++)
+            {
+                Colide range = orderedCurves[i];
+                Line curToModel = range.curve as Line;
+                if (curToModel != null)
+                {
+                    if (firstColide != null)
+                    {
+                        if (range.Type == "object" || range.Type == wallType && (range == lastcurve || range == firstcurve))
+                        {
+                            Line firstColideCurve = firstColide.curve as Line;
+                            string type = "pile"; // pile, sten, hul
+                            if (range.Type == wallType || firstColide.Type == wallType)
+                            {
+                                if (firstColide == firstcurve)
+                                {
+                                    if (firstColide.SubType == "wallsurface" || range.SubType == "wallsurface")
+                                    {
+                                        type = "Pille";
+                                    }
+                                    else if (i == nextStep + 1)
+                                    {
+                                        type = "Sten";
+                                    }
+                                    else if (range == lastcurve)
+                                    {
+                                        if (i == orderedCurves.Count - 1 && nextStep == 0)
+                                        {
+                                            type = "Pille";
+                                        }
+                                        else
+                                        {
+                                            type = "Sten";
+                                        }
+                                    }
+                                    else
+                                    {
+                                        type = "Pille";
+                                    }
+                                }
+                                else if (range == lastcurve)
+                                {
+                                    if (i == orderedCurves.Count - 1)
+                                    {
+                                        type = "Pille";
+                                    }
+                                    else
+                                    {
+                                        type = "Sten";
+                                    }
+                                }
+                            }
+                            else if (range.Type == "object" && firstColide.Type == "object")
+                            {
+                                if (range.ElementId == firstColide.ElementId)
+                                {
+                                    type = "Hul";
+                                }
+                                else
+                                {
+                                    if (firstType == "object" && nextStep == 0)
+                                    {
+                                        type = "Hul";
+                                    }
+                                    else if (firstType == "Sten" || firstType == "Pile")
+                                    {
+                                        type = "Hul";
+                                    }
+                                    else
+                                    {
+                                        type = "Pille";
+                                    }
+                                }
+                            }
+
+
+                            firstType = type;
+                            CreateDimensionElement(doc.ActiveView, curToModel.Origin, range.Reference, firstColideCurve.Origin, firstColide.Reference, type, wall);
+                            firstColide = range;
+                            nextStep = i;
+                        }
+                    }
+                    else
+                    {
+                        if (range.Type == wallType || range.Type == "object")
+                        {
+                            firstColide = range;
+                            firstType = range.Type;
+                            nextStep = i;
+                        }
+                    }
+                }
+            }
+        }
+
+        public static void CreateDimensionElement(Autodesk.Revit.DB.View view, XYZ p1, Reference r1, XYZ p2, Reference r2, string type, Autodesk.Revit.DB.Wall wall)
+        {
+            Autodesk.Revit.DB.Document doc = view.Document;
+            Autodesk.Revit.ApplicationServices.Application app = doc.Application;
+            Autodesk.Revit.Creation.Application appcreate = app.Create;
+            Autodesk.Revit.Creation.Document docCreate = doc.Create;
+            ReferenceArray ra = new ReferenceArray();
+            ra.Append(r2);
+            ra.Append(r1);
+            try
+            {
+                XYZ dir = WallDirectionUtil.GetExteriorWallDirection(wall);
+                double offset = wall.Width * 2;
+                // offset points
+                Line line = Line.CreateBound(new XYZ(p1.X, p1.Y, 0), new XYZ(p2.X, p2.Y, 0));
+                if (WallDirectionUtil.IsEastFacing(dir, 4))
+                {
+                    line = Line.CreateBound(new XYZ(p1.X + offset, p1.Y, 0), new XYZ(p2.X + offset, p2.Y, 0));
+                }
+                else if (WallDirectionUtil.IsWestFacing(dir, 4))
+                {
+                    line = Line.CreateBound(new XYZ(p1.X - offset, p1.Y, 0), new XYZ(p2.X - offset, p2.Y, 0));
+                }
+                else if (WallDirectionUtil.IsSouthFacing(dir, 4))
+                {
+                    line = Line.CreateBound(new XYZ(p1.X, p1.Y - offset, 0), new XYZ(p2.X, p2.Y - offset, 0));
+                }
+                else if (WallDirectionUtil.IsNorthFacing(dir, 4))
+                {
+                    line = Line.CreateBound(new XYZ(p1.X, p1.Y + offset, 0), new XYZ(p2.X, p2.Y + offset, 0));
+                }
+                using (Transaction t = new Transaction(doc, "Dimension Two Walls"))
+                {
+                    FailureHandlingOptions failOpt = t.GetFailureHandlingOptions();
+                    failOpt.SetFailuresPreprocessor(new FailHandling());
+                    t.SetFailureHandlingOptions(failOpt);
+                    t.Start();
+                    try
+                    {
+                        FilteredElementCollector collector2 = new FilteredElementCollector(doc);
+                        collector2.OfClass(typeof(DimensionType));
+                        DimensionType dt = collector2.Cast<DimensionType>().ToList().FirstOrDefault(x => x.Name == "mur dimesionType");
+                        if (dt is null)
+                        {
+                            DimensionType tmpdt = collector2.Cast<DimensionType>().ToList().FirstOrDefault();
+                            dt = tmpdt.Duplicate("mur dimesionType") as DimensionType;
+                            Parameter witness = dt.LookupParameter("Witness Line Extension");
+                            double wl = UnitUtils.ConvertToInternalUnits(2, UnitTypeId.Millimeters);
+                            if (witness != null && !witness.IsReadOnly)
+                            {
+                                witness.Set(wl);
+                            }
+
+                            Parameter witness1 = dt.LookupParameter("Dimension Line Extension");
+                            if (witness1 != null && !witness1.IsReadOnly)
+                            {
+                                witness1.Set(wl);
+                            }
+                        }
+                        var dim = docCreate.NewDimension(doc.ActiveView, line, ra, dt);
+                        WallMeasureSetting settings = App.wallMeasureSetting;
+                        bool valid = false;
+                        if (dim.Value.HasValue)
+                        {
+                            valid = IsWallMesurementValid(dim, settings, valid, type);
+                        }
+
+
+                        if (valid)
+                        {
+                            dim.Above = type;
+                            Autodesk.Revit.DB.OverrideGraphicSettings OGSred = new OverrideGraphicSettings();
+                            Color green = new Color(0, 255, 0);
+                            OGSred = OGSred.SetProjectionLineColor(green);
+                            doc.ActiveView.SetElementOverrides(dim.Id, OGSred);
+                        }
+                        else
+                        {
+                            dim.Above = type;
+                            Autodesk.Revit.DB.OverrideGraphicSettings OGSred = new OverrideGraphicSettings();
+                            Color red = new Color(255, 0, 0);
+                            OGSred = OGSred.SetProjectionLineColor(red);
+                            doc.ActiveView.SetElementOverrides(dim.Id, OGSred);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    t.Commit();
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private static bool IsWallMesurementValid(Dimension dim, WallMeasureSetting settings, bool valid, string type)
+        {
+            double result = Math.Round(UnitUtils.ConvertFromInternalUnits((double)dim.Value, UnitTypeId.Millimeters));
+            double calc = 0;
+            for (double j = 2; j < result; j++)
+            {
+                if (type == "Pille")
+                {
+                    calc = j * settings.BrickMeasure - settings.JointMeasure;
+                }
+                else if (type == "Sten")
+                {
+                    calc = j * settings.BrickMeasure;
+                }
+                else if (type == "Hul")
+                {
+                    calc = j * settings.BrickMeasure + settings.JointMeasure;
+                }
+
+                if (calc == result)
+                {
+                    valid = true;
+                    break;
+                }
+                if (calc > result)
+                {
+                    valid = false;
+                    break;
+                }
+            }
+
+            return valid;
+        }
+
+        public static void CreateDimensionElementline(Autodesk.Revit.DB.View view, XYZ p1, Reference r1, XYZ p2, Reference r2, string type)
+        {
+            Autodesk.Revit.DB.Document doc = view.Document;
+            Autodesk.Revit.ApplicationServices.Application app = doc.Application;
+            Autodesk.Revit.Creation.Application appcreate = app.Create;
+            Autodesk.Revit.Creation.Document docCreate = doc.Create;
+            ReferenceArray ra = new ReferenceArray();
+            ra.Append(r1);
+            ra.Append(r2);
+            try
+            {
+                Line line = Line.CreateBound(new XYZ(p1.X, p1.Y, p1.Z), new XYZ(p2.X, p2.Y, p2.Z));
+                using (Transaction t = new Transaction(doc, "Dimension Two Walls"))
+                {
+                    t.Start();
+                    try
+                    {
+                        FilteredElementCollector collector2 = new FilteredElementCollector(doc);
+                        collector2.OfClass(typeof(DimensionType));
+                        DimensionType dt = collector2.Cast<DimensionType>().ToList().FirstOrDefault(x => x.Name == "mur dimesionType");
+                        if (dt is null)
+                        {
+                            DimensionType tmpdt = collector2.Cast<DimensionType>().ToList().FirstOrDefault();
+                            dt = tmpdt.Duplicate("mur dimesionType") as DimensionType;
+                        }
+
+                        DetailCurve line2 = docCreate.NewDetailCurve(view, line);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    t.Commit();
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        public static void CreateDimensionline(Autodesk.Revit.DB.View view, XYZ p1, Reference r1, XYZ p2, Reference r2, Line line, Line lastline)
+        {
+            Autodesk.Revit.DB.Document doc = view.Document;
+            Autodesk.Revit.ApplicationServices.Application app = doc.Application;
+            Autodesk.Revit.Creation.Application appcreate = app.Create;
+            Autodesk.Revit.Creation.Document docCreate = doc.Create;
+            try
+            {
+                using (Transaction t = new Transaction(doc, "Dimension Two Walls"))
+                {
+                    t.Start();
+                    try
+                    {
+                        FilteredElementCollector collector2 = new FilteredElementCollector(doc);
+                        collector2.OfClass(typeof(DimensionType));
+                        DimensionType dt = collector2.Cast<DimensionType>().ToList().FirstOrDefault(x => x.Name == "mur dimesionType");
+                        if (dt is null)
+                        {
+                            DimensionType tmpdt = collector2.Cast<DimensionType>().ToList().FirstOrDefault();
+                            dt = tmpdt.Duplicate("mur dimesionType") as DimensionType;
+                        }
+
+
+                        DetailCurve l = docCreate.NewDetailCurve(view, line);
+                        DetailCurve l1 = docCreate.NewDetailCurve(view, line);
+                        DetailCurve l2 = docCreate.NewDetailCurve(view, lastline);
+
+                        ReferenceArray ra = new ReferenceArray();
+                        Line test = Line.CreateBound(line.Origin, lastline.Origin);
+                        ra.Append(l1.GeometryCurve.Reference);
+                        ra.Append(l2.GeometryCurve.Reference);
+                        var dim = docCreate.NewDimension(view, test, ra);
+                        doc.Delete(l1.Id);
+                        doc.Delete(l2.Id);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    t.Commit();
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        public static void CreateDimensionElement(Autodesk.Revit.DB.View view, XYZ p1, ReferenceArray ra, XYZ p2)
+        {
+            Autodesk.Revit.DB.Document doc = view.Document;
+            Autodesk.Revit.ApplicationServices.Application app = doc.Application;
+            Autodesk.Revit.Creation.Application appcreate = app.Create;
+            Autodesk.Revit.Creation.Document docCreate = doc.Create;
+            try
+            {
+                Line line = Line.CreateBound(p1, p2);
+                using (Transaction t = new Transaction(doc, "Dimension Two Walls"))
+                {
+                    t.Start();
+                    try
+                    {
+                        var dim = docCreate.NewDimension(doc.ActiveView, line, ra);
+
+                        foreach (DimensionSegment s in dim.Segments)
+                        {
+                            s.Above = "test";
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    t.Commit();
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}
