@@ -1,6 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using WallMeasurementChecker.Commands;
 using Xunit;
 using static WallMeasurementChecker.Example.Program;
 
@@ -39,8 +42,11 @@ namespace WallMeasurementChecker.Tests
             Assert.Equal(new[] { "pile 710 green", "hul 970 green", "pile 1190 green", "hul 1210 green", "pile 1000 red" }, Describe(wall.Document));
         }
 
-        [Fact]
-        public void HorisontalRefusesASelectionThatIsNotOneWall()
+        [Theory]
+        [InlineData(typeof(Horisontal))]
+        [InlineData(typeof(HorisontalExteriorWall))]
+        [InlineData(typeof(HorisontalInteriorWall))]
+        public void ACommandRefusesASelectionThatIsNotOneWall(Type commandType)
         {
             Wall wall = BuildModel();
             Document document = wall.Document;
@@ -50,24 +56,90 @@ namespace WallMeasurementChecker.Tests
             foreach (ElementId[] selection in new[] { new[] { wall.Id, otherWall }, new[] { door } })
             {
                 string message = null;
-                Assert.Equal(Result.Failed, Run(new Horisontal(), document, ref message, selection));
+                Assert.Equal(Result.Failed, Run((IExternalCommand)Activator.CreateInstance(commandType), document, ref message, selection));
                 Assert.Equal(Prompt, message);
             }
             Assert.Empty(Describe(document));
         }
 
-        [Fact]
-        public void TheDimensionTypeIsMadeOnceAndReusedByLaterDimensions()
+        [Theory]
+        [InlineData(typeof(Horisontal))]
+        [InlineData(typeof(HorisontalExteriorWall))]
+        public void TheDimensionTypeIsMadeOnceAndReusedByLaterDimensions(Type commandType)
         {
             Wall wall = BuildModel();
             string message = null;
-            Run(new Horisontal(), wall.Document, ref message, wall.Id);
+            Run((IExternalCommand)Activator.CreateInstance(commandType), wall.Document, ref message, wall.Id);
 
             DimensionType dimensionType = new FilteredElementCollector(wall.Document).OfClass(typeof(DimensionType)).Cast<DimensionType>()
                 .Single(t => t.Name == "mur dimesionType");
             Dimension[] dimensions = new FilteredElementCollector(wall.Document).OfClass(typeof(Dimension)).Cast<Dimension>().ToArray();
             Assert.Equal(5, dimensions.Length);
             Assert.All(dimensions, d => Assert.Same(dimensionType, d.DimensionType));
+        }
+
+        [Theory]
+        [InlineData(true, 175, "Pille 710 green", "Hul 970 green", "Pille 1190 green", "Hul 1210 green", "Pille 1000 red")]
+        [InlineData(false, -175, "Sten 360 red", "Hul 970 green", "Pille 1190 green", "Hul 1210 green", "Sten 650 red")]
+        public void HorisontalWallDimensionsTheChosenSideWithTheLineSetOffTowardsTheExterior(bool exterior, double sideY, params string[] expected)
+        {
+            Wall wall = BuildModel();
+            IExternalCommand command = exterior ? (IExternalCommand)new HorisontalExteriorWall() : new HorisontalInteriorWall();
+            string message = null;
+
+            Assert.Equal(Result.Succeeded, Run(command, wall.Document, ref message, wall.Id));
+
+            Assert.Equal(expected, Describe(wall.Document));
+            foreach (Dimension dimension in new FilteredElementCollector(wall.Document).OfClass(typeof(Dimension)))
+            {
+                Line line = (Line)dimension.Curve;
+                Assert.Equal(Mm(sideY + 2 * 350), line.Origin.Y, 9);
+                Assert.Equal(0, line.Direction.Y, 9);
+            }
+        }
+
+        [Theory]
+        [InlineData(0, 5000, 0, 0)]
+        [InlineData(0, 0, 0, 5000)]
+        [InlineData(5000, 0, 0, 0)]
+        public void TheDimensionLineIsSetOffTowardsTheSideTheWallFaces(double x1, double y1, double x2, double y2)
+        {
+            Wall wall = Wall.Create(new Document(), LineMm(x1, y1, x2, y2), Mm(350), Mm(2800));
+            Opening.Create(wall.Document, wall, Mm(1000), Mm(1970), 0, Mm(2100));
+            string message = null;
+
+            Run(new HorisontalExteriorWall(), wall.Document, ref message, wall.Id);
+
+            Assert.Equal(new[] { "Hul 970 green" }, Describe(wall.Document));
+            Line line = (Line)new FilteredElementCollector(wall.Document).OfClass(typeof(Dimension)).Cast<Dimension>().Single().Curve;
+            Assert.Equal(Mm(175 + 2 * 350), (line.Origin - LineMm(x1, y1, x2, y2).Origin).DotProduct(wall.Orientation), 9);
+        }
+
+        [Theory]
+        [InlineData(typeof(Horisontal), WallKind.Curtain, "hul 970 green")]
+        [InlineData(typeof(Horisontal), WallKind.Partitioning)]
+        [InlineData(typeof(HorisontalExteriorWall), WallKind.Partitioning, "Hul 970 green")]
+        [InlineData(typeof(HorisontalExteriorWall), WallKind.Curtain)]
+        public void AnEmbeddedWallIsDimensionedOnlyWhenOfTheCommandsKind(Type commandType, WallKind kind, params string[] expected)
+        {
+            Wall wall = Wall.Create(new Document(), LineMm(0, 0, 5000, 0), Mm(350), Mm(2800));
+            Wall.Create(wall.Document, LineMm(1000, 0, 1970, 0), Mm(100), Mm(2100), kind);
+            string message = null;
+
+            Run((IExternalCommand)Activator.CreateInstance(commandType), wall.Document, ref message, wall.Id);
+
+            Assert.Equal(expected, Describe(wall.Document));
+        }
+
+        [Fact]
+        public void FailHandlingDeletesTheWarningsAndLeavesTheErrors()
+        {
+            var error = new FailureMessageAccessor(FailureSeverity.Error);
+            var failures = new List<FailureMessageAccessor> { new FailureMessageAccessor(FailureSeverity.Warning), error };
+
+            Assert.Equal(FailureProcessingResult.Continue, new FailHandling().PreprocessFailures(new FailuresAccessor(failures)));
+
+            Assert.Equal(new[] { error }, failures);
         }
     }
 }
