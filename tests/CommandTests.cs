@@ -104,7 +104,8 @@ namespace WallMeasurementChecker.Tests
         [InlineData(5000, 0, 0, 0)]
         public void TheDimensionLineIsSetOffTowardsTheSideTheWallFaces(double x1, double y1, double x2, double y2)
         {
-            Wall wall = Wall.Create(new Document(), LineMm(x1, y1, x2, y2), Mm(350), Mm(2800));
+            Line location = LineMm(x1, y1, x2, y2);
+            Wall wall = Wall.Create(new Document(), location, Mm(350), Mm(2800));
             Opening.Create(wall.Document, wall, Mm(1000), Mm(1970), 0, Mm(2100));
             string message = null;
 
@@ -112,7 +113,7 @@ namespace WallMeasurementChecker.Tests
 
             Assert.Equal(new[] { "Hul 970 green" }, Describe(wall.Document));
             Line line = (Line)new FilteredElementCollector(wall.Document).OfClass(typeof(Dimension)).Cast<Dimension>().Single().Curve;
-            Assert.Equal(Mm(175 + 2 * 350), (line.Origin - LineMm(x1, y1, x2, y2).Origin).DotProduct(wall.Orientation), 9);
+            Assert.Equal(Mm(175 + 2 * 350), (line.Origin - location.Origin).DotProduct(wall.Orientation), 9);
         }
 
         [Theory]
