@@ -248,6 +248,7 @@ namespace WallMeasurementChecker
         /// For every wall whose location curve meets the selected wall's location line, adds two
         /// entries per intersection result. One comes from the crossing wall's interior side face
         /// and one from its exterior side face, each cut against the selected wall's exterior face.
+        /// A curved wall's side faces are not planar and add no entries.
         /// </summary>
         private static List<Colide> GetIntersectingWalls(UIDocument uidoc, Autodesk.Revit.DB.Document doc, Wall wall, IList<Autodesk.Revit.DB.Reference> sideFaces)
         {
@@ -295,7 +296,7 @@ namespace WallMeasurementChecker
                     .GetGeometryObjectFromReference(sideFileInterior[0]) as Face;
 
 
-                        if (wallSideInterior != null)
+                        if (wallSideInterior is PlanarFace)
                         {
                             PlanarFace wallface1 = wallSideInterior as PlanarFace;
                             Curve boundarycurvef1 = null;
@@ -322,7 +323,7 @@ namespace WallMeasurementChecker
                     .GetGeometryObjectFromReference(sideFaceExterior[0]) as Face;
 
 
-                        if (wallSideExterior != null)
+                        if (wallSideExterior is PlanarFace)
                         {
                             Curve boundarycurvef2 = null;
                             if (wallSideExterior != null)
@@ -424,6 +425,12 @@ namespace WallMeasurementChecker
             {
                 Colide intersectionpointv2 = intersectionpoints[index];
                 Line v2Xline = intersectionpointv2.curve as Line;
+                // A crossing wall's face that does not reach the exterior face has no line there, so
+                // it is neither dimensioned nor an anchor, and only takes up its index position.
+                if (v2Xline == null)
+                {
+                    continue;
+                }
 
                 if (previousIntersectionPoint != null)
                 {

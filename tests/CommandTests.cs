@@ -132,6 +132,43 @@ namespace WallMeasurementChecker.Tests
             Assert.Equal(expected, Describe(wall.Document));
         }
 
+        [Theory]
+        [InlineData(typeof(Horisontal), false, "hul 970 green")]
+        [InlineData(typeof(Horisontal), true, "hul 970 green")]
+        [InlineData(typeof(HorisontalExteriorWall), true, "Hul 970 green")]
+        public void AWallWhoseSideCannotBeDimensionedOnTheFaceIsLeftOut(Type commandType, bool curved, string expected)
+        {
+            Wall wall = Wall.Create(new Document(), LineMm(0, 0, 5000, 0), Mm(350), Mm(2800));
+            Opening.Create(wall.Document, wall, Mm(1000), Mm(1970), 0, Mm(2100));
+            // A curved wall crossing at x = 3300, or a wall that meets the interior side at x = 4000 and
+            // stops at the location line, short of the exterior face.
+            Curve location = curved ? (Curve)Arc.Create(new XYZ(Mm(3000), Mm(-1000), 0), new XYZ(Mm(3000), Mm(1000), 0), new XYZ(Mm(3300), 0, 0))
+                : LineMm(4000, 0, 4000, -3000);
+            Wall.Create(wall.Document, location, Mm(350), Mm(2800));
+            string message = null;
+
+            Assert.Equal(Result.Succeeded, Run((IExternalCommand)Activator.CreateInstance(commandType), wall.Document, ref message, wall.Id));
+
+            Assert.Equal(new[] { expected }, Describe(wall.Document));
+        }
+
+        [Fact]
+        public void HorisontalWallTellsPiersFromHolesBetweenInsertsAndUpToACrossingWall()
+        {
+            Wall wall = Wall.Create(new Document(), LineMm(0, 0, 5000, 0), Mm(350), Mm(2800));
+            // A door and a window above it to the right, so that their jambs alternate along the wall.
+            FamilyInstance.Create(wall.Document, BuiltInCategory.OST_Doors, wall, Mm(1000), Mm(1960), 0, Mm(2100));
+            FamilyInstance.Create(wall.Document, BuiltInCategory.OST_Windows, wall, Mm(1490), Mm(2450), Mm(2300), Mm(2700));
+            // Crossing walls whose exterior faces lie at x = 3160 and x = 4840.
+            Wall.Create(wall.Document, LineMm(3335, -3000, 3335, 175), Mm(350), Mm(2800));
+            Wall.Create(wall.Document, LineMm(4665, 175, 4665, -3000), Mm(350), Mm(2800));
+            string message = null;
+
+            Run(new HorisontalExteriorWall(), wall.Document, ref message, wall.Id);
+
+            Assert.Equal(new[] { "Hul 490 green", "Pille 470 green", "Hul 490 green", "Pille 710 green", "Sten 1680 green" }, Describe(wall.Document));
+        }
+
         [Fact]
         public void FailHandlingDeletesTheWarningsAndLeavesTheErrors()
         {

@@ -240,7 +240,7 @@ namespace WallMeasurementChecker.Commands
                         IList<Reference> sideFaces2 = HostObjectUtils.GetSideFaces(nextWall, ShellLayerType.Interior);
                         IList<Reference> sideFaces3 = HostObjectUtils.GetSideFaces(nextWall, ShellLayerType.Exterior);
                         Face IntFace = uidoc.Document.GetElement(sideFaces2[0]).GetGeometryObjectFromReference(sideFaces2[0]) as Face;
-                        if (IntFace != null)
+                        if (IntFace is PlanarFace)
                         {
                             Curve line = null;
                             if (IntFace != null)
@@ -250,7 +250,7 @@ namespace WallMeasurementChecker.Commands
                             intersectionpoint.Add(new Colide { curve = line, Reference = sideFaces2[0], Point = ((PlanarFace)IntFace).Origin, Type = "interior", ElementId = nextWall.Id.IntegerValue });
                         }
                         Face AddFace = uidoc.Document.GetElement(sideFaces3[0]).GetGeometryObjectFromReference(sideFaces3[0]) as Face;
-                        if (AddFace != null)
+                        if (AddFace is PlanarFace)
                         {
                             Curve line = null;
                             if (AddFace != null)
@@ -330,7 +330,7 @@ namespace WallMeasurementChecker.Commands
                         if (range.Type == "object" || range.Type == wallType && (range == lastcurve || range == firstcurve))
                         {
                             Line firstColideCurve = firstColide.curve as Line;
-                            string type = "pile"; // pile, sten, hul
+                            string type = "Pille"; // Pille, Sten, Hul
                             if (range.Type == wallType || firstColide.Type == wallType)
                             {
                                 if (firstColide == firstcurve)
@@ -383,7 +383,7 @@ namespace WallMeasurementChecker.Commands
                                     {
                                         type = "Hul";
                                     }
-                                    else if (firstType == "Sten" || firstType == "Pile")
+                                    else if (firstType == "Sten" || firstType == "Pille")
                                     {
                                         type = "Hul";
                                     }
@@ -615,8 +615,6 @@ namespace WallMeasurementChecker.Commands
                         ra.Append(l1.GeometryCurve.Reference);
                         ra.Append(l2.GeometryCurve.Reference);
                         var dim = docCreate.NewDimension(view, test, ra);
-                        doc.Delete(l1.Id);
-                        doc.Delete(l2.Id);
                     }
                     catch (Exception)
                     {

@@ -1,6 +1,7 @@
 // Stand-in for Revit's API (Autodesk.Revit.DB geometry), written from the add-in's calls: Revit is the
-// host and cannot run here. Points, bound lines and bounded planar faces, with the intersections the
-// add-in asks for, computed from the model that the caller built. Lengths are in feet.
+// host and cannot run here. Points, bound lines, horizontal arcs, bounded planar faces and the
+// cylindrical sides of curved walls, with the intersections the add-in asks for, computed from the
+// model that the caller built. Lengths are in feet.
 using System;
 using System.Collections.Generic;
 
@@ -65,12 +66,26 @@ namespace Autodesk.Revit.DB
 
         public abstract XYZ GetEndPoint(int index);
 
-        /// <summary>Bound lines only: one result where the two segments meet in one point; null when
-        /// they miss each other, are parallel or collinear.</summary>
+        /// <summary>A bound line with a bound line or an arc: one result for each point where they meet;
+        /// null when they miss each other, or two lines are parallel or collinear.</summary>
         public void Intersect(Curve other, out IntersectionResultArray results)
         {
             results = null;
             var a = (Line)this;
+            if (other is Arc arc)
+            {
+                XYZ offset = a.Origin - arc.Center;
+                double along = offset.DotProduct(a.Direction), discriminant = along * along - offset.DotProduct(offset) + arc.Radius * arc.Radius;
+                foreach (double distance in discriminant < 0 ? new double[0] : new[] { -along - Math.Sqrt(discriminant), -along + Math.Sqrt(discriminant) })
+                {
+                    XYZ meeting = a.Origin + a.Direction * distance;
+                    if (a.Covers(distance) && arc.Spans(meeting))
+                    {
+                        (results = results ?? new IntersectionResultArray()).Add(new IntersectionResult { XYZPoint = meeting });
+                    }
+                }
+                return;
+            }
             var b = (Line)other;
             XYZ normal = a.Direction.CrossProduct(b.Direction);
             double n2 = normal.DotProduct(normal);
@@ -126,6 +141,65 @@ namespace Autodesk.Revit.DB
         }
     }
 
+    /// <summary>A circular arc in a horizontal plane.</summary>
+    public class Arc : Curve
+    {
+        private readonly XYZ _start, _end;
+        private readonly double _startAngle, _sweep;
+
+        private Arc(XYZ start, XYZ end, XYZ center, double sweep)
+        {
+            _start = start;
+            _end = end;
+            Center = center;
+            Radius = (start - center).GetLength();
+            _startAngle = AngleOf(start);
+            _sweep = sweep;
+        }
+
+        public XYZ Center { get; }
+        public double Radius { get; }
+
+        /// <summary>Positive when the arc turns anticlockwise, that is towards its centre on the left.</summary>
+        internal double Sweep => _sweep;
+
+        /// <summary>The arc from end0 to end1 that passes through pointOnArc.</summary>
+        public static Arc Create(XYZ end0, XYZ end1, XYZ pointOnArc)
+        {
+            double a = end0.DotProduct(end0), b = end1.DotProduct(end1), c = pointOnArc.DotProduct(pointOnArc);
+            double d = 2 * (end0.X * (end1.Y - pointOnArc.Y) + end1.X * (pointOnArc.Y - end0.Y) + pointOnArc.X * (end0.Y - end1.Y));
+            var center = new XYZ((a * (end1.Y - pointOnArc.Y) + b * (pointOnArc.Y - end0.Y) + c * (end0.Y - end1.Y)) / d,
+                (a * (pointOnArc.X - end1.X) + b * (end0.X - pointOnArc.X) + c * (end1.X - end0.X)) / d, end0.Z);
+            var arc = new Arc(end0, end1, center, 0);
+            double sweep = arc.Turn(end1);
+            return new Arc(end0, end1, center, arc.Turn(pointOnArc) < sweep ? sweep : sweep - 2 * Math.PI);
+        }
+
+        public override XYZ GetEndPoint(int index)
+        {
+            return index == 0 ? _start : _end;
+        }
+
+        /// <summary>True when the direction from the centre to point lies within the arc.</summary>
+        internal bool Spans(XYZ point)
+        {
+            double turn = Turn(point);
+            return _sweep > 0 ? turn < _sweep + XYZ.Tolerance : turn == 0 || turn > 2 * Math.PI + _sweep - XYZ.Tolerance;
+        }
+
+        private double AngleOf(XYZ point)
+        {
+            return Math.Atan2(point.Y - Center.Y, point.X - Center.X);
+        }
+
+        /// <summary>The anticlockwise angle from the arc's start to point, from 0 up to 2 pi.</summary>
+        private double Turn(XYZ point)
+        {
+            double turn = (AngleOf(point) - _startAngle) % (2 * Math.PI);
+            return turn < 0 ? turn + 2 * Math.PI : turn;
+        }
+    }
+
     public enum FaceIntersectionFaceResult
     {
         NonIntersecting,
@@ -138,8 +212,46 @@ namespace Autodesk.Revit.DB
 
         public FaceIntersectionFaceResult Intersect(Face face, out Curve result)
         {
-            result = ((PlanarFace)this).Cross((PlanarFace)face);
+            result = Cross((PlanarFace)face);
             return result == null ? FaceIntersectionFaceResult.NonIntersecting : FaceIntersectionFaceResult.Intersecting;
+        }
+
+        internal abstract Line Cross(PlanarFace other);
+    }
+
+    /// <summary>The side of a curved wall: a vertical cylinder about the arc's centre, over the arc and
+    /// from 0 up to the wall's height.</summary>
+    public class CylindricalFace : Face
+    {
+        private readonly Arc _arc;
+        private readonly double _radius, _height;
+
+        internal CylindricalFace(Arc arc, double radius, double height)
+        {
+            _arc = arc;
+            _radius = radius;
+            _height = height;
+        }
+
+        /// <summary>With a vertical rectangle: the first vertical segment where the two meet, or null.</summary>
+        internal override Line Cross(PlanarFace other)
+        {
+            XYZ normal = other.FaceNormal;
+            double distance = normal.DotProduct(other.Origin - _arc.Center);
+            if (Math.Abs(normal.Z) > XYZ.Tolerance || Math.Abs(distance) > _radius)
+            {
+                return null;
+            }
+            XYZ foot = _arc.Center + normal * distance, along = XYZ.BasisZ.CrossProduct(normal) * Math.Sqrt(_radius * _radius - distance * distance);
+            foreach (XYZ point in new[] { foot - along, foot + along })
+            {
+                double low = 0, high = _height;
+                if (_arc.Spans(point) && other.Clip(point, XYZ.BasisZ, ref low, ref high) && high - low >= Line.ShortCurveTolerance)
+                {
+                    return Line.CreateBound(point + XYZ.BasisZ * low, point + XYZ.BasisZ * high);
+                }
+            }
+            return null;
         }
     }
 
@@ -162,7 +274,7 @@ namespace Autodesk.Revit.DB
         internal ElementId Generator { get; }
 
         /// <summary>The segment where the two rectangles cross, or null.</summary>
-        internal Line Cross(PlanarFace other)
+        internal override Line Cross(PlanarFace other)
         {
             XYZ direction = FaceNormal.CrossProduct(other.FaceNormal);
             if (direction.GetLength() < XYZ.Tolerance)
@@ -174,27 +286,32 @@ namespace Autodesk.Revit.DB
             double h1 = FaceNormal.DotProduct(Origin), h2 = other.FaceNormal.DotProduct(other.Origin);
             XYZ point = FaceNormal * ((h1 - h2 * k) / (1 - k * k)) + other.FaceNormal * ((h2 - h1 * k) / (1 - k * k));
             double low = double.NegativeInfinity, high = double.PositiveInfinity;
-            foreach (PlanarFace face in new[] { this, other })
+            return !Clip(point, direction, ref low, ref high) || !other.Clip(point, direction, ref low, ref high) || high - low < Line.ShortCurveTolerance
+                ? null : Line.CreateBound(point + direction * low, point + direction * high);
+        }
+
+        /// <summary>Narrows low..high to the part of the line point + direction * t that lies on this
+        /// rectangle; false when the line runs beside it.</summary>
+        internal bool Clip(XYZ point, XYZ direction, ref double low, ref double high)
+        {
+            foreach (XYZ edge in new[] { _u, _v })
             {
-                foreach (XYZ edge in new[] { face._u, face._v })
+                double length = edge.GetLength();
+                XYZ unit = edge.Normalize();
+                double start = (point - Origin).DotProduct(unit), rate = direction.DotProduct(unit);
+                if (Math.Abs(rate) < 1e-9)
                 {
-                    double length = edge.GetLength();
-                    XYZ unit = edge.Normalize();
-                    double start = (point - face.Origin).DotProduct(unit), rate = direction.DotProduct(unit);
-                    if (Math.Abs(rate) < 1e-9)
+                    if (start < -XYZ.Tolerance || start > length + XYZ.Tolerance)
                     {
-                        if (start < -XYZ.Tolerance || start > length + XYZ.Tolerance)
-                        {
-                            return null;
-                        }
-                        continue;
+                        return false;
                     }
-                    double t1 = -start / rate, t2 = (length - start) / rate;
-                    low = Math.Max(low, Math.Min(t1, t2));
-                    high = Math.Min(high, Math.Max(t1, t2));
+                    continue;
                 }
+                double t1 = -start / rate, t2 = (length - start) / rate;
+                low = Math.Max(low, Math.Min(t1, t2));
+                high = Math.Min(high, Math.Max(t1, t2));
             }
-            return high - low < Line.ShortCurveTolerance ? null : Line.CreateBound(point + direction * low, point + direction * high);
+            return true;
         }
     }
 }

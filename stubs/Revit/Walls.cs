@@ -1,7 +1,7 @@
 // Stand-in for Revit's API (Autodesk.Revit.DB walls and their inserts), written from the add-in's
 // calls: Revit is the host and cannot run here. A wall is a box along its location line; doors,
 // windows, openings and embedded walls cut rectangular holes through it, and its solid carries the
-// faces of those holes. Walls are not joined.
+// faces of those holes. A curved wall has only its two cylindrical sides. Walls are not joined.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,8 +85,8 @@ namespace Autodesk.Revit.DB
         public XYZ Orientation => XYZ.BasisZ.CrossProduct(Line.Direction);
         private Line Line => (Line)((LocationCurve)Location).Curve;
 
-        /// <summary>The exterior side lies on the left of the location line's direction.</summary>
-        public static Wall Create(Document document, Line location, double width, double height, WallKind kind = WallKind.Basic)
+        /// <summary>The exterior side lies on the left of the location curve's direction.</summary>
+        public static Wall Create(Document document, Curve location, double width, double height, WallKind kind = WallKind.Basic)
         {
             return document.Add(new Wall
             {
@@ -114,6 +114,13 @@ namespace Autodesk.Revit.DB
         public override GeometryElement get_Geometry(Options options)
         {
             var solid = new Solid();
+            if (((LocationCurve)Location).Curve is Arc arc)
+            {
+                double inwards = Math.Sign(arc.Sweep) * Width / 2;
+                AddFace(solid, new CylindricalFace(arc, arc.Radius - inwards, _height));
+                AddFace(solid, new CylindricalFace(arc, arc.Radius + inwards, _height));
+                return new GeometryElement { solid };
+            }
             XYZ along = Line.Direction * Line.Length, across = Orientation * Width, up = XYZ.BasisZ * _height;
             XYZ corner = Line.Origin - across * 0.5;
             AddFace(solid, Id, corner + across, up, along);
@@ -147,7 +154,11 @@ namespace Autodesk.Revit.DB
 
         private void AddFace(Solid solid, ElementId generator, XYZ origin, XYZ u, XYZ v)
         {
-            var face = new PlanarFace(origin, u, v, generator);
+            AddFace(solid, new PlanarFace(origin, u, v, generator));
+        }
+
+        private void AddFace(Solid solid, Face face)
+        {
             face.Reference = new Reference(Id, face);
             solid.Faces.Add(face);
         }
@@ -162,7 +173,7 @@ namespace Autodesk.Revit.DB
             }
             foreach (Wall other in new FilteredElementCollector(Document).OfClass(typeof(Wall)).Cast<Wall>())
             {
-                if (other != this && Holds(other.Line.Origin, out double a) && Holds(other.Line.GetEndPoint(1), out double b))
+                if (other != this && ((LocationCurve)other.Location).Curve is Line && Holds(other.Line.Origin, out double a) && Holds(other.Line.GetEndPoint(1), out double b))
                 {
                     yield return new Hole { Insert = other, Start = Math.Min(a, b), End = Math.Max(a, b), Top = other._height };
                 }
