@@ -145,23 +145,24 @@ namespace Autodesk.Revit.DB
     public class Arc : Curve
     {
         private readonly XYZ _start, _end;
-        private readonly double _startAngle, _sweep;
+        private readonly double _startAngle;
 
-        private Arc(XYZ start, XYZ end, XYZ center, double sweep)
+        private Arc(XYZ start, XYZ end, XYZ center, XYZ pointOnArc)
         {
             _start = start;
             _end = end;
             Center = center;
             Radius = (start - center).GetLength();
             _startAngle = AngleOf(start);
-            _sweep = sweep;
+            double sweep = Turn(end);
+            Sweep = Turn(pointOnArc) < sweep ? sweep : sweep - 2 * Math.PI;
         }
 
         public XYZ Center { get; }
         public double Radius { get; }
 
         /// <summary>Positive when the arc turns anticlockwise, that is towards its centre on the left.</summary>
-        internal double Sweep => _sweep;
+        internal double Sweep { get; }
 
         /// <summary>The arc from end0 to end1 that passes through pointOnArc.</summary>
         public static Arc Create(XYZ end0, XYZ end1, XYZ pointOnArc)
@@ -170,9 +171,7 @@ namespace Autodesk.Revit.DB
             double d = 2 * (end0.X * (end1.Y - pointOnArc.Y) + end1.X * (pointOnArc.Y - end0.Y) + pointOnArc.X * (end0.Y - end1.Y));
             var center = new XYZ((a * (end1.Y - pointOnArc.Y) + b * (pointOnArc.Y - end0.Y) + c * (end0.Y - end1.Y)) / d,
                 (a * (pointOnArc.X - end1.X) + b * (end0.X - pointOnArc.X) + c * (end1.X - end0.X)) / d, end0.Z);
-            var arc = new Arc(end0, end1, center, 0);
-            double sweep = arc.Turn(end1);
-            return new Arc(end0, end1, center, arc.Turn(pointOnArc) < sweep ? sweep : sweep - 2 * Math.PI);
+            return new Arc(end0, end1, center, pointOnArc);
         }
 
         public override XYZ GetEndPoint(int index)
@@ -184,7 +183,7 @@ namespace Autodesk.Revit.DB
         internal bool Spans(XYZ point)
         {
             double turn = Turn(point);
-            return _sweep > 0 ? turn < _sweep + XYZ.Tolerance : turn == 0 || turn > 2 * Math.PI + _sweep - XYZ.Tolerance;
+            return Sweep > 0 ? turn < Sweep + XYZ.Tolerance : turn == 0 || turn > 2 * Math.PI + Sweep - XYZ.Tolerance;
         }
 
         private double AngleOf(XYZ point)
