@@ -308,9 +308,9 @@ namespace WallMeasurementChecker.Commands
         {
             string wallType = "exterior";
             if (!exteriorWall) wallType = "interior";
-            Colide firstColide = null;
-            string firstType = string.Empty;
-            int nextStep = 0;
+            Colide previousColide = null;
+            string previousType = string.Empty;
+            int previousIndex = 0;
             List<Colide> orderedCurves = intersectionpoint.OrderBy(x => x.Point.Y).ToList();
             if (Math.Round(l.Direction.Y, 2) == 0)
             {
@@ -321,31 +321,31 @@ namespace WallMeasurementChecker.Commands
             // Create dimension elements.
             for (int i = 0; i < orderedCurves.Count; i++)
             {
-                Colide range = orderedCurves[i];
-                Line curToModel = range.curve as Line;
-                if (curToModel != null)
+                Colide currentColide = orderedCurves[i];
+                Line currentLine = currentColide.curve as Line;
+                if (currentLine != null)
                 {
-                    if (firstColide != null)
+                    if (previousColide != null)
                     {
-                        if (range.Type == "object" || range.Type == wallType && (range == lastcurve || range == firstcurve))
+                        if (currentColide.Type == "object" || currentColide.Type == wallType && (currentColide == lastcurve || currentColide == firstcurve))
                         {
-                            Line firstColideCurve = firstColide.curve as Line;
+                            Line previousLine = previousColide.curve as Line;
                             string type = "Pille"; // Pille, Sten, Hul
-                            if (range.Type == wallType || firstColide.Type == wallType)
+                            if (currentColide.Type == wallType || previousColide.Type == wallType)
                             {
-                                if (firstColide == firstcurve)
+                                if (previousColide == firstcurve)
                                 {
-                                    if (firstColide.SubType == "wallsurface" || range.SubType == "wallsurface")
+                                    if (previousColide.SubType == "wallsurface" || currentColide.SubType == "wallsurface")
                                     {
                                         type = "Pille";
                                     }
-                                    else if (i == nextStep + 1)
+                                    else if (i == previousIndex + 1)
                                     {
                                         type = "Sten";
                                     }
-                                    else if (range == lastcurve)
+                                    else if (currentColide == lastcurve)
                                     {
-                                        if (i == orderedCurves.Count - 1 && nextStep == 0)
+                                        if (i == orderedCurves.Count - 1 && previousIndex == 0)
                                         {
                                             type = "Pille";
                                         }
@@ -359,7 +359,7 @@ namespace WallMeasurementChecker.Commands
                                         type = "Pille";
                                     }
                                 }
-                                else if (range == lastcurve)
+                                else if (currentColide == lastcurve)
                                 {
                                     if (i == orderedCurves.Count - 1)
                                     {
@@ -371,19 +371,19 @@ namespace WallMeasurementChecker.Commands
                                     }
                                 }
                             }
-                            else if (range.Type == "object" && firstColide.Type == "object")
+                            else if (currentColide.Type == "object" && previousColide.Type == "object")
                             {
-                                if (range.ElementId == firstColide.ElementId)
+                                if (currentColide.ElementId == previousColide.ElementId)
                                 {
                                     type = "Hul";
                                 }
                                 else
                                 {
-                                    if (firstType == "object" && nextStep == 0)
+                                    if (previousType == "object" && previousIndex == 0)
                                     {
                                         type = "Hul";
                                     }
-                                    else if (firstType == "Sten" || firstType == "Pille")
+                                    else if (previousType == "Sten" || previousType == "Pille")
                                     {
                                         type = "Hul";
                                     }
@@ -395,19 +395,19 @@ namespace WallMeasurementChecker.Commands
                             }
 
 
-                            firstType = type;
-                            CreateDimensionElement(doc.ActiveView, curToModel.Origin, range.Reference, firstColideCurve.Origin, firstColide.Reference, type, wall);
-                            firstColide = range;
-                            nextStep = i;
+                            previousType = type;
+                            CreateDimensionElement(doc.ActiveView, currentLine.Origin, currentColide.Reference, previousLine.Origin, previousColide.Reference, type, wall);
+                            previousColide = currentColide;
+                            previousIndex = i;
                         }
                     }
                     else
                     {
-                        if (range.Type == wallType || range.Type == "object")
+                        if (currentColide.Type == wallType || currentColide.Type == "object")
                         {
-                            firstColide = range;
-                            firstType = range.Type;
-                            nextStep = i;
+                            previousColide = currentColide;
+                            previousType = currentColide.Type;
+                            previousIndex = i;
                         }
                     }
                 }
