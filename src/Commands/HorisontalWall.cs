@@ -136,10 +136,10 @@ namespace WallMeasurementChecker.Commands
                             elementId = elementid.IntegerValue;
                             if (curElem is FamilyInstance)
                             {
-                                FamilyInstance door = curElem as FamilyInstance;
+                                FamilyInstance familyInstance = curElem as FamilyInstance;
 
-                                CategoryType ct = door.Category.CategoryType;
-                                Category curCat = door.Category;
+                                CategoryType ct = familyInstance.Category.CategoryType;
+                                Category curCat = familyInstance.Category;
                                 if (ct == CategoryType.Model && (curCat.Id == doors || curCat.Id == windows))
                                 {
                                     type = "object";
@@ -187,9 +187,9 @@ namespace WallMeasurementChecker.Commands
                 Element curElem = doc.GetElement(ids);
                 if (curElem is FamilyInstance)
                 {
-                    FamilyInstance door = curElem as FamilyInstance;
-                    CategoryType ct = door.Category.CategoryType;
-                    Category curCat = door.Category;
+                    FamilyInstance familyInstance = curElem as FamilyInstance;
+                    CategoryType ct = familyInstance.Category.CategoryType;
+                    Category curCat = familyInstance.Category;
                     if (ct == CategoryType.Model && (curCat.Id == doors || curCat.Id == windows))
                     {
                         tmpFaces.AddRange(GetWallOpeningPlanarFaces(wall, ids));
@@ -237,9 +237,9 @@ namespace WallMeasurementChecker.Commands
                     Face tmpFace = uidoc.Document.GetElement(sideFaces[0]).GetGeometryObjectFromReference(sideFaces[0]) as Face;
                     foreach (IntersectionResult iresult in results)
                     {
-                        IList<Reference> sideFaces2 = HostObjectUtils.GetSideFaces(nextWall, ShellLayerType.Interior);
-                        IList<Reference> sideFaces3 = HostObjectUtils.GetSideFaces(nextWall, ShellLayerType.Exterior);
-                        Face IntFace = uidoc.Document.GetElement(sideFaces2[0]).GetGeometryObjectFromReference(sideFaces2[0]) as Face;
+                        IList<Reference> interiorSideFaces = HostObjectUtils.GetSideFaces(nextWall, ShellLayerType.Interior);
+                        IList<Reference> exteriorSideFaces = HostObjectUtils.GetSideFaces(nextWall, ShellLayerType.Exterior);
+                        Face IntFace = uidoc.Document.GetElement(interiorSideFaces[0]).GetGeometryObjectFromReference(interiorSideFaces[0]) as Face;
                         if (IntFace is PlanarFace)
                         {
                             Curve line = null;
@@ -247,17 +247,17 @@ namespace WallMeasurementChecker.Commands
                             {
                                 IntFace.Intersect(tmpFace, out line);
                             }
-                            intersectionpoint.Add(new Colide { curve = line, Reference = sideFaces2[0], Point = ((PlanarFace)IntFace).Origin, Type = "interior", ElementId = nextWall.Id.IntegerValue });
+                            intersectionpoint.Add(new Colide { curve = line, Reference = interiorSideFaces[0], Point = ((PlanarFace)IntFace).Origin, Type = "interior", ElementId = nextWall.Id.IntegerValue });
                         }
-                        Face AddFace = uidoc.Document.GetElement(sideFaces3[0]).GetGeometryObjectFromReference(sideFaces3[0]) as Face;
-                        if (AddFace is PlanarFace)
+                        Face ExtFace = uidoc.Document.GetElement(exteriorSideFaces[0]).GetGeometryObjectFromReference(exteriorSideFaces[0]) as Face;
+                        if (ExtFace is PlanarFace)
                         {
                             Curve line = null;
-                            if (AddFace != null)
+                            if (ExtFace != null)
                             {
-                                AddFace.Intersect(tmpFace, out line);
+                                ExtFace.Intersect(tmpFace, out line);
                             }
-                            intersectionpoint.Add(new Colide { curve = line, Reference = sideFaces3[0], Point = ((PlanarFace)AddFace).Origin, Type = "exterior", ElementId = nextWall.Id.IntegerValue });
+                            intersectionpoint.Add(new Colide { curve = line, Reference = exteriorSideFaces[0], Point = ((PlanarFace)ExtFace).Origin, Type = "exterior", ElementId = nextWall.Id.IntegerValue });
                         }
                     }
                 }
@@ -467,10 +467,10 @@ namespace WallMeasurementChecker.Commands
                                 witness.Set(wl);
                             }
 
-                            Parameter witness1 = dt.LookupParameter("Dimension Line Extension");
-                            if (witness1 != null && !witness1.IsReadOnly)
+                            Parameter dimensionLineExtension = dt.LookupParameter("Dimension Line Extension");
+                            if (dimensionLineExtension != null && !dimensionLineExtension.IsReadOnly)
                             {
-                                witness1.Set(wl);
+                                dimensionLineExtension.Set(wl);
                             }
                         }
                         var dim = docCreate.NewDimension(doc.ActiveView, line, ra, dt);
@@ -485,18 +485,18 @@ namespace WallMeasurementChecker.Commands
                         if (valid)
                         {
                             dim.Above = type;
-                            Autodesk.Revit.DB.OverrideGraphicSettings OGSred = new OverrideGraphicSettings();
+                            Autodesk.Revit.DB.OverrideGraphicSettings ogs = new OverrideGraphicSettings();
                             Color green = new Color(0, 255, 0);
-                            OGSred = OGSred.SetProjectionLineColor(green);
-                            doc.ActiveView.SetElementOverrides(dim.Id, OGSred);
+                            ogs = ogs.SetProjectionLineColor(green);
+                            doc.ActiveView.SetElementOverrides(dim.Id, ogs);
                         }
                         else
                         {
                             dim.Above = type;
-                            Autodesk.Revit.DB.OverrideGraphicSettings OGSred = new OverrideGraphicSettings();
+                            Autodesk.Revit.DB.OverrideGraphicSettings ogs = new OverrideGraphicSettings();
                             Color red = new Color(255, 0, 0);
-                            OGSred = OGSred.SetProjectionLineColor(red);
-                            doc.ActiveView.SetElementOverrides(dim.Id, OGSred);
+                            ogs = ogs.SetProjectionLineColor(red);
+                            doc.ActiveView.SetElementOverrides(dim.Id, ogs);
                         }
                     }
                     catch (Exception)
