@@ -17,7 +17,6 @@ namespace WallMeasurementChecker.Commands
             // Get the access to the top most objects.
             UIApplication uiapp = commandData.Application;
             UIDocument uidoc = uiapp.ActiveUIDocument;
-            Autodesk.Revit.ApplicationServices.Application app = uiapp.Application;
             Document doc = uidoc.Document;
             RevitSelection sel = uidoc.Selection;
 
@@ -53,17 +52,17 @@ namespace WallMeasurementChecker.Commands
                     sideFaces = HostObjectUtils.GetSideFaces(wallist[0], ShellLayerType.Interior);
                 }
 
-                List<FaceInfo> IncertObject = GetObjectsIncertedInWall(doc, wall);
-                List<Colide> intersectionpoint = GetIntersectingObjects(uidoc, IncertObject, sideFaces);
+                List<FaceInfo> insertFaces = GetObjectsIncertedInWall(doc, wall);
+                List<Colide> intersectionpoint = GetIntersectingObjects(uidoc, insertFaces, sideFaces);
                 List<Colide> intersectionWallpoint = GetIntersectingWalls(uidoc, doc, wall, sideFaces);
                 intersectionpoint.AddRange(intersectionWallpoint);
 
-                List<FaceInfo> AnotherWallFace = GetWallPlanarFaces(wall);
-                List<Colide> intersectionwPoint = GetIntersectingObjects(uidoc, AnotherWallFace, sideFaces);
+                List<FaceInfo> wallFaces = GetWallPlanarFaces(wall);
+                List<Colide> wallFacePoints = GetIntersectingObjects(uidoc, wallFaces, sideFaces);
                 var elIds = intersectionpoint.Select(y => y.ElementId).Distinct().ToList();
-                var noRepeat = intersectionwPoint.Where(x => !elIds.Contains(x.ElementId) && wall.Id.IntegerValue == x.ElementId);
+                var noRepeat = wallFacePoints.Where(x => !elIds.Contains(x.ElementId) && wall.Id.IntegerValue == x.ElementId);
                 // Create dimensions.
-                CreateDimensions(doc, (Line)curve, intersectionpoint, wall, exteriorWall);
+                CreateDimensions(doc, line, intersectionpoint, wall, exteriorWall);
             }
             return Result.Succeeded;
         }
@@ -115,13 +114,10 @@ namespace WallMeasurementChecker.Commands
                     Face tmpFace = uidoc.Document.GetElement(sideFaces[0]).GetGeometryObjectFromReference(sideFaces[0]) as Face;
 
                     Curve line = null;
-                    bool IsIntersectionSuccessful = fi.face.Intersect(tmpFace, out line) == FaceIntersectionFaceResult.Intersecting;
+                    fi.face.Intersect(tmpFace, out line);
                     Line wallLine = line as Line;
                     XYZ startpoint = wallLine.GetEndPoint(0);
-                    XYZ endPoint = wallLine.GetEndPoint(0);
-                    XYZ endPoint1 = wallLine.GetEndPoint(1);
                     XYZ midpoint = Util.Midpoint(wallLine);
-                    int compare = endPoint.Z.CompareTo(endPoint1.Z);
                     Categories revitCats = uidoc.Document.Settings.Categories;
                     ElementId doors = revitCats.get_Item(BuiltInCategory.OST_Doors).Id;
                     ElementId windows = revitCats.get_Item(BuiltInCategory.OST_Windows).Id;
@@ -215,7 +211,7 @@ namespace WallMeasurementChecker.Commands
         {
 
             LocationCurve hostCurve = wall.Location as LocationCurve;
-            Curve hostLine = hostCurve.Curve as Line;
+            Curve hostLine = hostCurve.Curve;
             ElementCategoryFilter filter = new ElementCategoryFilter(BuiltInCategory.OST_Walls);
             FilteredElementCollector collector = new FilteredElementCollector(doc);
             List<Element> elems = collector.WherePasses(filter).ToElements().ToList();
@@ -296,7 +292,7 @@ namespace WallMeasurementChecker.Commands
                         ICollection<ElementId> ids = wall.GetGeneratingElementIds(face);
                         if (ids.Any(x => x == openingId))
                         {
-                            returnList.Add(new FaceInfo { face = face as PlanarFace, ElementIds = new List<ElementId>() { openingId } });
+                            returnList.Add(new FaceInfo { face = face, ElementIds = new List<ElementId>() { openingId } });
                         }
                     }
                 }
@@ -417,8 +413,6 @@ namespace WallMeasurementChecker.Commands
         public static void CreateDimensionElement(Autodesk.Revit.DB.View view, XYZ p1, Reference r1, XYZ p2, Reference r2, string type, Autodesk.Revit.DB.Wall wall)
         {
             Autodesk.Revit.DB.Document doc = view.Document;
-            Autodesk.Revit.ApplicationServices.Application app = doc.Application;
-            Autodesk.Revit.Creation.Application appcreate = app.Create;
             Autodesk.Revit.Creation.Document docCreate = doc.Create;
             ReferenceArray ra = new ReferenceArray();
             ra.Append(r2);
@@ -547,8 +541,6 @@ namespace WallMeasurementChecker.Commands
         public static void CreateDimensionElementline(Autodesk.Revit.DB.View view, XYZ p1, Reference r1, XYZ p2, Reference r2, string type)
         {
             Autodesk.Revit.DB.Document doc = view.Document;
-            Autodesk.Revit.ApplicationServices.Application app = doc.Application;
-            Autodesk.Revit.Creation.Application appcreate = app.Create;
             Autodesk.Revit.Creation.Document docCreate = doc.Create;
             ReferenceArray ra = new ReferenceArray();
             ra.Append(r1);
@@ -570,7 +562,7 @@ namespace WallMeasurementChecker.Commands
                             dt = tmpdt.Duplicate("mur dimesionType") as DimensionType;
                         }
 
-                        DetailCurve line2 = docCreate.NewDetailCurve(view, line);
+                        docCreate.NewDetailCurve(view, line);
                     }
                     catch (Exception)
                     {
@@ -586,8 +578,6 @@ namespace WallMeasurementChecker.Commands
         public static void CreateDimensionline(Autodesk.Revit.DB.View view, XYZ p1, Reference r1, XYZ p2, Reference r2, Line line, Line lastline)
         {
             Autodesk.Revit.DB.Document doc = view.Document;
-            Autodesk.Revit.ApplicationServices.Application app = doc.Application;
-            Autodesk.Revit.Creation.Application appcreate = app.Create;
             Autodesk.Revit.Creation.Document docCreate = doc.Create;
             try
             {
@@ -606,15 +596,15 @@ namespace WallMeasurementChecker.Commands
                         }
 
 
-                        DetailCurve l = docCreate.NewDetailCurve(view, line);
+                        docCreate.NewDetailCurve(view, line);
                         DetailCurve l1 = docCreate.NewDetailCurve(view, line);
                         DetailCurve l2 = docCreate.NewDetailCurve(view, lastline);
 
                         ReferenceArray ra = new ReferenceArray();
-                        Line test = Line.CreateBound(line.Origin, lastline.Origin);
+                        Line dimensionLine = Line.CreateBound(line.Origin, lastline.Origin);
                         ra.Append(l1.GeometryCurve.Reference);
                         ra.Append(l2.GeometryCurve.Reference);
-                        var dim = docCreate.NewDimension(view, test, ra);
+                        docCreate.NewDimension(view, dimensionLine, ra);
                     }
                     catch (Exception)
                     {
@@ -630,8 +620,6 @@ namespace WallMeasurementChecker.Commands
         public static void CreateDimensionElement(Autodesk.Revit.DB.View view, XYZ p1, ReferenceArray ra, XYZ p2)
         {
             Autodesk.Revit.DB.Document doc = view.Document;
-            Autodesk.Revit.ApplicationServices.Application app = doc.Application;
-            Autodesk.Revit.Creation.Application appcreate = app.Create;
             Autodesk.Revit.Creation.Document docCreate = doc.Create;
             try
             {
