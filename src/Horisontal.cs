@@ -44,7 +44,6 @@ namespace WallMeasurementChecker
         {
             UIApplication uiapp = commandData.Application;
             UIDocument uidoc = uiapp.ActiveUIDocument;
-            Autodesk.Revit.ApplicationServices.Application app = uiapp.Application;
             Autodesk.Revit.DB.Document doc = uidoc.Document;
             Autodesk.Revit.UI.Selection.Selection sel = uidoc.Selection;
 
@@ -185,14 +184,11 @@ namespace WallMeasurementChecker
                     Curve boundaryCurve = null;
 
                     //Intersect a planarfaces with a face of the wall, return al lines inside the face
-                    FaceIntersectionFaceResult faceResult = faceOverWall.Intersect(wallSide, out boundaryCurve);
+                    faceOverWall.Intersect(wallSide, out boundaryCurve);
 
                     //return the two points of the line
 
-                    Autodesk.Revit.DB.XYZ point = null;
-
                     Line singleLine = boundaryCurve as Line;
-                    point = singleLine.GetEndPoint(0);
 
                     XYZ p1 = singleLine.GetEndPoint(0);
                     XYZ p2 = singleLine.GetEndPoint(1);
@@ -290,10 +286,10 @@ namespace WallMeasurementChecker
                     foreach (IntersectionResult iResult in results)
                     {
 
-                        var sideFileInterior = HostObjectUtils.GetSideFaces(wallElement, ShellLayerType.Interior);
+                        var sideFaceInterior = HostObjectUtils.GetSideFaces(wallElement, ShellLayerType.Interior);
                         var sideFaceExterior = HostObjectUtils.GetSideFaces(wallElement, ShellLayerType.Exterior);
-                        var wallSideInterior = uidoc.Document.GetElement(sideFileInterior[0])
-                    .GetGeometryObjectFromReference(sideFileInterior[0]) as Face;
+                        var wallSideInterior = uidoc.Document.GetElement(sideFaceInterior[0])
+                    .GetGeometryObjectFromReference(sideFaceInterior[0]) as Face;
 
 
                         if (wallSideInterior is PlanarFace)
@@ -302,7 +298,7 @@ namespace WallMeasurementChecker
                             Curve boundarycurvef1 = null;
                             if (wallSideInterior != null)
                             {
-                                FaceIntersectionFaceResult faceresultf1 = wallSideInterior.Intersect(side, out boundarycurvef1);
+                                wallSideInterior.Intersect(side, out boundarycurvef1);
                             }
 
                             // Point is the crossing face's Origin, not where it meets the selected
@@ -312,7 +308,7 @@ namespace WallMeasurementChecker
                             intersectingWalls.Add(new Colide
                             {
                                 curve = boundarycurvef1,
-                                Reference = sideFileInterior[0],
+                                Reference = sideFaceInterior[0],
                                 Point = wallface1.Origin,
                                 Type = "interior"
                             });
@@ -328,7 +324,7 @@ namespace WallMeasurementChecker
                             Curve boundarycurvef2 = null;
                             if (wallSideExterior != null)
                             {
-                                FaceIntersectionFaceResult faceresultf2 = wallSideExterior.Intersect(side, out boundarycurvef2);
+                                wallSideExterior.Intersect(side, out boundarycurvef2);
                             }
                             PlanarFace wallface2 = wallSideExterior as PlanarFace;
 
@@ -423,20 +419,20 @@ namespace WallMeasurementChecker
             var firstItem = intersectionpoints.FirstOrDefault(x => x.Type == "exterior");
             for (int index = 0; index < intersectionpoints.Count; index++)
             {
-                Colide intersectionpointv2 = intersectionpoints[index];
-                Line v2Xline = intersectionpointv2.curve as Line;
+                Colide currentIntersectionPoint = intersectionpoints[index];
+                Line currentLine = currentIntersectionPoint.curve as Line;
                 // A crossing wall's face that does not reach the exterior face has no line there, so
                 // it is neither dimensioned nor an anchor, and only takes up its index position.
-                if (v2Xline == null)
+                if (currentLine == null)
                 {
                     continue;
                 }
 
                 if (previousIntersectionPoint != null)
                 {
-                    if (intersectionpointv2.Type == "object" || (intersectionpointv2.Type == "exterior" && (intersectionpointv2 == lastItem || intersectionpointv2 == firstItem)))
+                    if (currentIntersectionPoint.Type == "object" || (currentIntersectionPoint.Type == "exterior" && (currentIntersectionPoint == lastItem || currentIntersectionPoint == firstItem)))
                     {
-                        Line v1Xline = previousIntersectionPoint.curve as Line;
+                        Line previousLine = previousIntersectionPoint.curve as Line;
                         string type = "pile";
 
                         // When an exterior end is involved, the label depends on adjacency. If the
@@ -444,7 +440,7 @@ namespace WallMeasurementChecker
                         // the label is "sten". If this entry is lastItem, the label is "pile" only
                         // when this is the final list entry and the span starts at index 0. Every
                         // other case stays "pile".
-                        if (intersectionpointv2.Type == "exterior" || previousIntersectionPoint.Type == "exterior")
+                        if (currentIntersectionPoint.Type == "exterior" || previousIntersectionPoint.Type == "exterior")
                         {
 
                             if (previousIntersectionPoint == firstItem)
@@ -455,7 +451,7 @@ namespace WallMeasurementChecker
                                 {
                                     type = "sten";
                                 }
-                                else if (intersectionpointv2 == lastItem)
+                                else if (currentIntersectionPoint == lastItem)
                                 {
                                     if (index == intersectionpoints.Count - 1 && previousTypeIndex == 0)
                                     {
@@ -472,7 +468,7 @@ namespace WallMeasurementChecker
                                     type = "pile";
                                 }
                             }
-                            else if (intersectionpointv2 == lastItem)
+                            else if (currentIntersectionPoint == lastItem)
                             {
                                 if (index == intersectionpoints.Count -1)
                                 {
@@ -485,7 +481,7 @@ namespace WallMeasurementChecker
                             }
 
                         }
-                        else  if (intersectionpointv2.Type == "object" && previousIntersectionPoint.Type == "object")
+                        else  if (currentIntersectionPoint.Type == "object" && previousIntersectionPoint.Type == "object")
                         {
                             // Between two jamb faces the labels alternate. The first pair after an
                             // object anchor at index 0 gets "hul", the next gets "pile", then
@@ -511,8 +507,8 @@ namespace WallMeasurementChecker
                         previousType = type;
                         // Both curves are cast to Line and their start points set the dimension
                         // line. CreateDimensionElement flattens that line to z=0.
-                        CreateDimensionElement(doc.ActiveView, v2Xline.Origin, intersectionpointv2.Reference, v1Xline.Origin, previousIntersectionPoint.Reference, type);   
-                        previousIntersectionPoint = intersectionpointv2;
+                        CreateDimensionElement(doc.ActiveView, currentLine.Origin, currentIntersectionPoint.Reference, previousLine.Origin, previousIntersectionPoint.Reference, type);   
+                        previousIntersectionPoint = currentIntersectionPoint;
                         // previousTypeIndex records the anchor's position in the sorted list,
                         // which the adjacency tests above compare against.
                         previousTypeIndex = index;
@@ -522,10 +518,10 @@ namespace WallMeasurementChecker
                 {
                     // Interior entries are never the first anchor, so nothing is dimensioned until
                     // an exterior or object entry appears.
-                    if (intersectionpointv2.Type == "exterior" || intersectionpointv2.Type == "object")
+                    if (currentIntersectionPoint.Type == "exterior" || currentIntersectionPoint.Type == "object")
                     {
-                        previousIntersectionPoint = intersectionpointv2;
-                        previousType = intersectionpointv2.Type;
+                        previousIntersectionPoint = currentIntersectionPoint;
+                        previousType = currentIntersectionPoint.Type;
                         previousTypeIndex = index;
                     }
                 }
@@ -542,8 +538,6 @@ namespace WallMeasurementChecker
         public static void CreateDimensionElement(Autodesk.Revit.DB.View view, XYZ p1, Autodesk.Revit.DB.Reference r1, XYZ p2, Autodesk.Revit.DB.Reference r2, string type)
          {
             Autodesk.Revit.DB.Document document = view.Document;
-             Autodesk.Revit.ApplicationServices.Application app = document.Application;
-             Autodesk.Revit.Creation.Application application1 = app.Create;
             Autodesk.Revit.Creation.Document document1 = document.Create;
 
             ReferenceArray referenceArray = new ReferenceArray();
@@ -574,7 +568,7 @@ namespace WallMeasurementChecker
                         dimensionTypeHorizontal = tempTypeHorizontal.Duplicate("mur dimesionType") as DimensionType;
                     }
 
-                    Autodesk.Revit.DB.Dimension gg = document1.NewDimension(document.ActiveView, line, referenceArray, dimensionTypeHorizontal);
+                    Autodesk.Revit.DB.Dimension dimension = document1.NewDimension(document.ActiveView, line, referenceArray, dimensionTypeHorizontal);
 
                     // The settings are read again on every call, so a change to them affects the
                     // next dimension created.
@@ -583,29 +577,29 @@ namespace WallMeasurementChecker
 
                     // When Value is null, valid stays false, so the dimension is still labelled
                     // but drawn red.
-                    if (gg.Value != null)
+                    if (dimension.Value != null)
                     {
-                        valid = IsWallMesurementValid(gg, settings, valid, type);
+                        valid = IsWallMesurementValid(dimension, settings, valid, type);
                     }
 
                     if (valid)
                     {
-                        gg.Above = type;
+                        dimension.Above = type;
 
                         OverrideGraphicSettings ogs = new OverrideGraphicSettings();
                         Color c = new Autodesk.Revit.DB.Color(0, 255, 0);
                         ogs = ogs.SetProjectionLineColor(c);
-                        document.ActiveView.SetElementOverrides(gg.Id, ogs);
+                        document.ActiveView.SetElementOverrides(dimension.Id, ogs);
                     }
                     else
                     {
-                        gg.Above = type;
+                        dimension.Above = type;
 
 
                         OverrideGraphicSettings ogs = new OverrideGraphicSettings();
                         Color c = new Autodesk.Revit.DB.Color(255, 0, 0);
                         ogs = ogs.SetProjectionLineColor(c);
-                        document.ActiveView.SetElementOverrides(gg.Id, ogs);
+                        document.ActiveView.SetElementOverrides(dimension.Id, ogs);
                     }
                 }
                 catch (Exception f)
@@ -677,8 +671,6 @@ namespace WallMeasurementChecker
         public static void CreateDimensionElement(Autodesk.Revit.DB.View view, XYZ p1, Autodesk.Revit.DB.ReferenceArray ra, XYZ p2)
         {
             Autodesk.Revit.DB.Document document = view.Document;
-            Autodesk.Revit.ApplicationServices.Application app = document.Application;
-            Autodesk.Revit.Creation.Application application1 = app.Create;
             Autodesk.Revit.Creation.Document document1 = document.Create;
             try
             {
@@ -688,9 +680,9 @@ namespace WallMeasurementChecker
 
                 try
                 {
-                  Autodesk.Revit.DB.Dimension gg = document1.NewDimension(document.ActiveView, l, ra);
+                  Autodesk.Revit.DB.Dimension dimension = document1.NewDimension(document.ActiveView, l, ra);
 
-                    foreach (DimensionSegment u in gg.Segments)
+                    foreach (DimensionSegment u in dimension.Segments)
                     {
                         u.Above = "test";
                     }
