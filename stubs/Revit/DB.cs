@@ -407,13 +407,10 @@ namespace Autodesk.Revit.DB
         private readonly Dimension _dimension;
         private string _above;
 
-        internal DimensionSegment(Dimension dimension, double value)
+        internal DimensionSegment(Dimension dimension)
         {
             _dimension = dimension;
-            Value = value;
         }
-
-        public double? Value { get; }
 
         public string Above
         {

@@ -58,7 +58,7 @@ namespace Autodesk.Revit.Creation
             {
                 for (int i = 1; i < positions.Count; i++)
                 {
-                    dimension.Segments.Add(new DimensionSegment(dimension, positions[i] - positions[i - 1]));
+                    dimension.Segments.Add(new DimensionSegment(dimension));
                 }
             }
             return _document.Add(dimension);
